@@ -37,6 +37,7 @@ public class Host
 	{
 		string[] theWords = theLine.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		float[] theValues = new float[theWords.Length];
+		// The command word with the count of its numbers: "click 2"; empty when a number is not one.
 		string theCommand = theWords.Length == 0 ? string.Empty : theWords[0] + " " + (theWords.Length - 1);
 
 		for (int theIndex = 1; theIndex < theWords.Length; theIndex++)
