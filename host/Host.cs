@@ -139,16 +139,17 @@ public class Host
 		Child(theTimer, "BottomLine", 0.0f, -0.5f);
 		theScore.itsTimerDisplay = theTimer.transform;
 
-		theMaster.itsVersionText = Text("Version.txt");
+		string theTexts = Path.Combine(AppContext.BaseDirectory, "Texts");
+		theMaster.itsVersionText = Text(Path.Combine(theTexts, "Version.txt"));
 		theMaster.itsHitSndVolume = 0.8f;
 		theMaster.itsLoseSndVolume = 0.6f;
 		theMaster.itsEndSndVolume = 1.0f;
 		theMaster.itsOutSndVolume = 1.0f;
 
 		GameObject theHelp = new GameObject("HelpDisplay");
-		string[] theHelpFiles = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Texts"), "Help*.txt");
+		string[] theHelpFiles = Directory.GetFiles(theTexts, "Help*.txt");
 		Array.Sort(theHelpFiles);
-		theHelp.AddComponent<HelpManager>().itsHelpTexts = Array.ConvertAll(theHelpFiles, theFile => Text(Path.GetFileName(theFile)));
+		theHelp.AddComponent<HelpManager>().itsHelpTexts = Array.ConvertAll(theHelpFiles, Text);
 		theMaster.itsHelpDisplay = theHelp;
 
 		GameObject thePrefs = new GameObject("PrefsDisplay");
@@ -172,9 +173,9 @@ public class Host
 		return theChild;
 	}
 
-	private static TextAsset Text(string theFile)
+	private static TextAsset Text(string thePath)
 	{
-		return new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Texts", theFile)).Trim());
+		return new TextAsset(File.ReadAllText(thePath).Trim());
 	}
 
 	/// <summary>

@@ -92,6 +92,7 @@ namespace UnityEngine
 			Frame();
 		}
 
+		/// <summary>Update and OnGUI go only to started components, as Start comes before them.</summary>
 		public static void Frame()
 		{
 			itsFrame++;
@@ -105,14 +106,14 @@ namespace UnityEngine
 				GameObject theTarget = objects.Find(theObject => IsUnderMouse(theObject) && theObject.itsComponents.Exists(theComponent => Message(theComponent, "OnMouseDown") != null));
 				if (theTarget) foreach (MonoBehaviour theBehaviour in Behaviours(new List<GameObject> { theTarget })) Send(theBehaviour, "OnMouseDown");
 			}
-			foreach (MonoBehaviour theBehaviour in Behaviours(objects)) Send(theBehaviour, "Update");
+			foreach (MonoBehaviour theBehaviour in Behaviours(objects).FindAll(itsStarted.Contains)) Send(theBehaviour, "Update");
 			foreach (Routine theRoutine in itsRoutines.ToArray())
 			{
 				if (!theRoutine.itsOwner) itsRoutines.Remove(theRoutine);
 				else if (theRoutine.itsFrame < itsFrame && theRoutine.itsTime <= Time.time + 0.001f) Step(theRoutine);
 			}
 			drawn.Clear();
-			foreach (MonoBehaviour theBehaviour in Behaviours(objects))
+			foreach (MonoBehaviour theBehaviour in Behaviours(objects).FindAll(itsStarted.Contains))
 			{
 				GUI.matrix = Matrix4x4.identity;
 				GUI.tooltip = string.Empty;
@@ -209,12 +210,10 @@ namespace UnityEngine
 			return theMethod;
 		}
 
-		// Update and OnGUI go only to started components, as Start comes before them.
 		private static object Send(MonoBehaviour theBehaviour, string theName)
 		{
 			MethodInfo theMethod = Message(theBehaviour, theName);
-			if (theMethod == null || (theName == "Update" || theName == "OnGUI") && !itsStarted.Contains(theBehaviour)) return null;
-			return theMethod.Invoke(theBehaviour, BindingFlags.DoNotWrapExceptions, null, null, null);
+			return theMethod?.Invoke(theBehaviour, BindingFlags.DoNotWrapExceptions, null, null, null);
 		}
 	}
 }
