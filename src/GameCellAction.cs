@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Boo.Lang.Runtime;
 
 /// <summary>
 /// A clickable tile that reports to the host controller whether it is the odd tile.

@@ -1,5 +1,3 @@
-using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using System;
 using System.Collections;
@@ -172,7 +170,7 @@ public class GameMasterController : MonoBehaviour
 		{
 			itsGameCells[index] = Instantiate(itsNormalCell, new Vector3((float)index, -10.000f, 0.000f), Quaternion.identity).transform;
 			itsGameCells[index].parent = itsTransform;
-			((Component)itsGameCells[index]).gameObject.name = RuntimeServices.op_Addition("GameCell", index.ToString("D2"));
+			((Component)itsGameCells[index]).gameObject.name = "GameCell" + index.ToString("D2");
 
 		}
 		// Tiles 1..33 take the first colour band, 34..66 the second and 67..99 the third; the
