@@ -19,18 +19,14 @@ public class GameCellAction : MonoBehaviour
 
 	public virtual void Start()
 	{
-		if (!(itsHost != null))
+		if (itsHost == null)
 		{
-			itsHost = ((Component)((Component)this).transform.parent).GetComponent<GameMasterController>();
+			itsHost = transform.parent.GetComponent<GameMasterController>();
 		}
 	}
 
 	public virtual void OnMouseDown()
 	{
 		itsHost.HitCell(isOddCell);
-	}
-
-	public virtual void Main()
-	{
 	}
 }

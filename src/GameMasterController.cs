@@ -87,9 +87,9 @@ public class GameMasterController : MonoBehaviour
 	public virtual void Awake()
 	{
 		itsPhase = enumGamePhase.OPENING;
-		itsTransform = ((Component)this).transform;
-		itsAudio = ((Component)this).GetComponent<AudioSource>();
-		itsScoreManager = ((Component)this).GetComponent<GameScoreManager>();
+		itsTransform = transform;
+		itsAudio = GetComponent<AudioSource>();
+		itsScoreManager = GetComponent<GameScoreManager>();
 		// The brightness preference is clamped to 0..3; anything out of range falls back to 3.
 		itsWhiteIndex = PlayerPrefs.GetInt("UserPrefs_Bleach", 3);
 		if (itsWhiteIndex < 0)
@@ -148,7 +148,7 @@ public class GameMasterController : MonoBehaviour
 				}
 			}
 		}
-		itsOddChar = new Vector2(0.000f, 0.000f);
+		itsOddChar = Vector2.zero;
 		itsHitFlag = false;
 	}
 
@@ -168,10 +168,9 @@ public class GameMasterController : MonoBehaviour
 		itsGameCells[1] = itsNormalCell.transform;
 		for (index = 2; index < 100; index++)
 		{
-			itsGameCells[index] = Instantiate(itsNormalCell, new Vector3((float)index, -10.000f, 0.000f), Quaternion.identity).transform;
+			itsGameCells[index] = Instantiate(itsNormalCell, new Vector3(index, -10.000f, 0.000f), Quaternion.identity).transform;
 			itsGameCells[index].parent = itsTransform;
-			((Component)itsGameCells[index]).gameObject.name = "GameCell" + index.ToString("D2");
-
+			itsGameCells[index].gameObject.name = "GameCell" + index.ToString("D2");
 		}
 		// Tiles 1..33 take the first colour band, 34..66 the second and 67..99 the third; the
 		// shift amounts depend on the brightness level.
@@ -179,7 +178,7 @@ public class GameMasterController : MonoBehaviour
 		{
 			for (index = 1; index < 34; index++)
 			{
-				((Component)itsGameCells[index]).GetComponent<UvShifter>().ShiftUv(0.000f, -0.750f);
+				itsGameCells[index].GetComponent<UvShifter>().ShiftUv(0.000f, -0.750f);
 			}
 		}
 		if (itsWhiteIndex == 1)
@@ -192,8 +191,7 @@ public class GameMasterController : MonoBehaviour
 		}
 		for (index = 34; index < 67; index++)
 		{
-			((Component)itsGameCells[index]).GetComponent<UvShifter>().ShiftUv(0.250f, borrowed);
-
+			itsGameCells[index].GetComponent<UvShifter>().ShiftUv(0.250f, borrowed);
 		}
 		if (itsWhiteIndex == 2)
 		{
@@ -205,8 +203,7 @@ public class GameMasterController : MonoBehaviour
 		}
 		for (index = 67; index < 100; index++)
 		{
-			((Component)itsGameCells[index]).GetComponent<UvShifter>().ShiftUv(0.500f, borrowed);
-
+			itsGameCells[index].GetComponent<UvShifter>().ShiftUv(0.500f, borrowed);
 		}
 		itsGuiMatrix = ScreenManager.GetGuiMatrix(Vector2.zero, 1, 0);
 		// The menu only appears after this short opening pause.
@@ -217,9 +214,6 @@ public class GameMasterController : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		GameMasterController theScript;
-
-		theScript = this;
 		GUI.matrix = itsGuiMatrix;
 		// While a sequence coroutine runs the phase is ACTION, so the menu is drawn as plain
 		// pictures and cannot start a second sequence.
@@ -227,52 +221,46 @@ public class GameMasterController : MonoBehaviour
 		{
 			case enumGamePhase.MENU:
 			{
+				GUI.DrawTexture(new Rect(220.000f, 30.000f, 200.000f, 100.000f), itsTitlePicture);
+				GUI.Label(new Rect(220.000f, 120.000f, 200.000f, 20.000f), itsVersionText.text, itsVersionStyle);
+				if (GUI.Button(new Rect(224.000f, 166.000f, 192.000f, 48.000f), string.Empty, itsStartButtonStyle))
 				{
-					GUI.DrawTexture(new Rect(220.000f, 30.000f, 200.000f, 100.000f), (Texture)itsTitlePicture);
-					GUI.Label(new Rect(220.000f, 120.000f, 200.000f, 20.000f), itsVersionText.text, itsVersionStyle);
-					if (GUI.Button(new Rect(224.000f, 166.000f, 192.000f, 48.000f), string.Empty, itsStartButtonStyle))
-					{
-						itsPhase = enumGamePhase.ACTION;
-						StartCoroutine(theScript.GameSequence());
-					}
-					if (GUI.Button(new Rect(256.000f, 246.000f, 128.000f, 32.000f), string.Empty, itsPrefsButtonStyle))
-					{
-						itsPhase = enumGamePhase.ACTION;
-						StartCoroutine(theScript.PrefsSequence());
-					}
-					if (GUI.Button(new Rect(272.000f, 300.000f, 96.000f, 32.000f), string.Empty, itsHelpButtonStyle))
-					{
-						itsPhase = enumGamePhase.ACTION;
-						StartCoroutine(theScript.HelpSequence());
-					}
-					if (GUI.Button(new Rect(272.000f, 354.000f, 96.000f, 32.000f), string.Empty, itsQuitButtonStyle))
-					{
-						itsPhase = enumGamePhase.ACTION;
-						StartCoroutine(theScript.QuitSequence());
-					}
-					break;
+					itsPhase = enumGamePhase.ACTION;
+					StartCoroutine(GameSequence());
 				}
+				if (GUI.Button(new Rect(256.000f, 246.000f, 128.000f, 32.000f), string.Empty, itsPrefsButtonStyle))
+				{
+					itsPhase = enumGamePhase.ACTION;
+					StartCoroutine(PrefsSequence());
+				}
+				if (GUI.Button(new Rect(272.000f, 300.000f, 96.000f, 32.000f), string.Empty, itsHelpButtonStyle))
+				{
+					itsPhase = enumGamePhase.ACTION;
+					StartCoroutine(HelpSequence());
+				}
+				if (GUI.Button(new Rect(272.000f, 354.000f, 96.000f, 32.000f), string.Empty, itsQuitButtonStyle))
+				{
+					itsPhase = enumGamePhase.ACTION;
+					StartCoroutine(QuitSequence());
+				}
+				break;
 			}
 			case enumGamePhase.ACTION:
 			{
-				{
-					GUI.DrawTexture(new Rect(220.000f, 30.000f, 200.000f, 100.000f), (Texture)itsTitlePicture);
-					GUI.Label(new Rect(220.000f, 120.000f, 200.000f, 20.000f), itsVersionText.text, itsVersionStyle);
-					GUI.DrawTexture(new Rect(224.000f, 166.000f, 192.000f, 48.000f), (Texture)itsStartButtonPicture);
-					GUI.DrawTexture(new Rect(256.000f, 246.000f, 128.000f, 32.000f), (Texture)itsPrefsButtonPicture);
-					GUI.DrawTexture(new Rect(272.000f, 300.000f, 96.000f, 32.000f), (Texture)itsHelpButtonPicture);
-					GUI.DrawTexture(new Rect(272.000f, 354.000f, 96.000f, 32.000f), (Texture)itsQuitButtonPicture);
-					break;
-				}
+				GUI.DrawTexture(new Rect(220.000f, 30.000f, 200.000f, 100.000f), itsTitlePicture);
+				GUI.Label(new Rect(220.000f, 120.000f, 200.000f, 20.000f), itsVersionText.text, itsVersionStyle);
+				GUI.DrawTexture(new Rect(224.000f, 166.000f, 192.000f, 48.000f), itsStartButtonPicture);
+				GUI.DrawTexture(new Rect(256.000f, 246.000f, 128.000f, 32.000f), itsPrefsButtonPicture);
+				GUI.DrawTexture(new Rect(272.000f, 300.000f, 96.000f, 32.000f), itsHelpButtonPicture);
+				GUI.DrawTexture(new Rect(272.000f, 354.000f, 96.000f, 32.000f), itsQuitButtonPicture);
+				break;
 			}
 			case enumGamePhase.OPENING:
 			case enumGamePhase.ENDING:
 			{
-				{
-					GUI.DrawTexture(new Rect(220.000f, 30.000f, 200.000f, 100.000f), (Texture)itsTitlePicture);
-					GUI.Label(new Rect(220.000f, 120.000f, 200.000f, 20.000f), itsVersionText.text, itsVersionStyle);
-					break;
-				}
+				GUI.DrawTexture(new Rect(220.000f, 30.000f, 200.000f, 100.000f), itsTitlePicture);
+				GUI.Label(new Rect(220.000f, 120.000f, 200.000f, 20.000f), itsVersionText.text, itsVersionStyle);
+				break;
 			}
 			case enumGamePhase.ENDED:
 			{
@@ -354,7 +342,6 @@ public class GameMasterController : MonoBehaviour
 	{
 		GameObject thePrefsInstance;
 
-		thePrefsInstance = null;
 		itsScoreManager.CloseScore();
 		yield return new WaitForSeconds(0.1f);
 		itsRestartFlag = false;
@@ -394,7 +381,6 @@ public class GameMasterController : MonoBehaviour
 	{
 		GameObject theHelpInstance;
 
-		theHelpInstance = null;
 		itsScoreManager.CloseScore();
 		yield return new WaitForSeconds(0.1f);
 		itsPhase = enumGamePhase.HELP;
@@ -423,7 +409,6 @@ public class GameMasterController : MonoBehaviour
 		Transform thePlaceHolder;
 		int theTargetIndex;
 
-		thePlaceHolder = null;
 		// Each slot is swapped with a random other slot; Range(0, 99) excludes 99, so a self-pick
 		// is redirected to 99 and no swap is a no-op.
 		for (int index = 0; index < 100; index++)
@@ -436,7 +421,6 @@ public class GameMasterController : MonoBehaviour
 			thePlaceHolder = itsGameCells[index];
 			itsGameCells[index] = itsGameCells[theTargetIndex];
 			itsGameCells[theTargetIndex] = thePlaceHolder;
-
 		}
 	}
 
@@ -451,7 +435,7 @@ public class GameMasterController : MonoBehaviour
 			for (int indexX = 0; indexX < 10; indexX++)
 			{
 				int index = indexY * 10 + indexX;
-				itsGameCells[index].position = new Vector3((float)indexX * 0.5f - 2.25f, (float)indexY * 0.5f - 2.25f, 0.000f);
+				itsGameCells[index].position = new Vector3(indexX * 0.5f - 2.25f, indexY * 0.5f - 2.25f, 0.000f);
 			}
 		}
 	}
@@ -463,7 +447,7 @@ public class GameMasterController : MonoBehaviour
 	{
 		for (int index = 0; index < 100; index++)
 		{
-			itsGameCells[index].position = new Vector3((float)index, -10.000f, 0.000f);
+			itsGameCells[index].position = new Vector3(index, -10.000f, 0.000f);
 		}
 	}
 
@@ -504,9 +488,5 @@ public class GameMasterController : MonoBehaviour
 	public virtual void ChangeGuiMatrix(Matrix4x4 theGuiMatrix)
 	{
 		itsGuiMatrix = theGuiMatrix;
-	}
-
-	public virtual void Main()
-	{
 	}
 }
