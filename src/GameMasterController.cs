@@ -158,7 +158,7 @@ public class GameMasterController : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator Start()
 	{
-		float borrowed;
+		float theShiftY;
 		int index;
 
 		itsGameCells = new Transform[100];
@@ -183,27 +183,27 @@ public class GameMasterController : MonoBehaviour
 		}
 		if (itsWhiteIndex == 1)
 		{
-			borrowed = -0.75f;
+			theShiftY = -0.75f;
 		}
 		else
 		{
-			borrowed = -0.25f;
+			theShiftY = -0.25f;
 		}
 		for (index = 34; index < 67; index++)
 		{
-			itsGameCells[index].GetComponent<UvShifter>().ShiftUv(0.250f, borrowed);
+			itsGameCells[index].GetComponent<UvShifter>().ShiftUv(0.250f, theShiftY);
 		}
 		if (itsWhiteIndex == 2)
 		{
-			borrowed = -0.75f;
+			theShiftY = -0.75f;
 		}
 		else
 		{
-			borrowed = -0.5f;
+			theShiftY = -0.5f;
 		}
 		for (index = 67; index < 100; index++)
 		{
-			itsGameCells[index].GetComponent<UvShifter>().ShiftUv(0.500f, borrowed);
+			itsGameCells[index].GetComponent<UvShifter>().ShiftUv(0.500f, theShiftY);
 		}
 		itsGuiMatrix = ScreenManager.GetGuiMatrix(Vector2.zero, 1, 0);
 		// The menu only appears after this short opening pause.

@@ -68,28 +68,26 @@ public class GameScoreManager : MonoBehaviour
 
 	public virtual void Update()
 	{
-		float score_rate = 0.0f;
+		float elapsed_time = 0.0f;
 		
 		if(itsActiveFlag){
 			if(itsTimerFlag){
-				score_rate = Time.time - itsStartTime;
-				if(1.0f < score_rate){
-					if(score_rate < 51.0f){
+				elapsed_time = Time.time - itsStartTime;
+				if(1.0f < elapsed_time){
+					if(elapsed_time < 51.0f){
 						// Score counts down from 1000 to 0 over 50 seconds, 20 points per second,
 						// after a 1-second grace: at 11 s elapsed it is ceil(40*20) = 800.
-						itsShortScore = Mathf.CeilToInt((51.0f - score_rate) * 20);
+						itsShortScore = Mathf.CeilToInt((51.0f - elapsed_time) * 20);
 						// Bar height is 0.003 units per point, so a full 1000 score stands 3 units
 						// tall.
-						float displayY = itsShortScore * 0.003f;
 						Vector3 changepos = itsDisplayShortTransform.localPosition;
-						changepos.y = displayY;
+						changepos.y = itsShortScore * 0.003f;
 						itsDisplayShortTransform.localPosition = changepos;
 					}else if(0 < itsShortScore){
 						itsShortScore = 0;
-						float limpos = 0.0f;
-						Vector3 limpos2 = itsDisplayShortTransform.localPosition;
-						limpos2.y = limpos;
-						itsDisplayShortTransform.localPosition = limpos2;
+						Vector3 limpos = itsDisplayShortTransform.localPosition;
+						limpos.y = 0.0f;
+						itsDisplayShortTransform.localPosition = limpos;
 						itsHost.TimeOut();
 					}
 					// Records the live score for the current try every frame, so the last value
@@ -98,9 +96,8 @@ public class GameScoreManager : MonoBehaviour
 					// The long bar only ever falls: it keeps the lowest try score of the round.
 					if(itsShortScore < itsLongScore){
 						itsLongScore = itsShortScore;
-						float longDisplayY = itsLongScore * 0.003f;
 						Vector3 changeLongDisplayPos = itsDisplayLongTransform.localPosition;
-						changeLongDisplayPos.y = longDisplayY;
+						changeLongDisplayPos.y = itsLongScore * 0.003f;
 						itsDisplayLongTransform.localPosition = changeLongDisplayPos;
 					}
 				}
@@ -109,10 +106,9 @@ public class GameScoreManager : MonoBehaviour
 				// so a full refill takes about a third of a second.
 				if(itsShortScore < 1000){
 					itsShortScore = Mathf.Min(itsShortScore + Mathf.FloorToInt(3000.0f * Time.deltaTime), 1000);
-					float absDisplayY = itsShortScore * 0.003f;
-					Vector3 changeAbsDisplayShortPos = itsDisplayShortTransform.localPosition;
-					changeAbsDisplayShortPos.y = absDisplayY;
-					itsDisplayShortTransform.localPosition = changeAbsDisplayShortPos;
+					Vector3 changeShortDisplayPos = itsDisplayShortTransform.localPosition;
+					changeShortDisplayPos.y = itsShortScore * 0.003f;
+					itsDisplayShortTransform.localPosition = changeShortDisplayPos;
 				}
 			}
 		}
@@ -120,15 +116,15 @@ public class GameScoreManager : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		int totaliser = 0;
+		int index = 0;
 		
 		if(itsOpenFlag){
 			GUI.matrix = itsGuiMatrix;
 			if(itsActiveFlag){
-				for(totaliser = 0; 7 > totaliser; ++totaliser){
+				for(index = 0; 7 > index; ++index){
 					// A try still at 1000 has not been played and gets no label.
-					if(itsTryScore[totaliser] < 1000)
-						GUI.Label(new Rect(62.0f, 112.0f + totaliser * 40.0f, 40.0f, 20.0f), MakeScoreString(itsTryScore[totaliser]), itsTryScoreStyle);
+					if(itsTryScore[index] < 1000)
+						GUI.Label(new Rect(62.0f, 112.0f + index * 40.0f, 40.0f, 20.0f), MakeScoreString(itsTryScore[index]), itsTryScoreStyle);
 				}
 				GUI.Label(new Rect(545.0f, 400.0f, 60.0f, 20.0f), MakeScoreString(itsLongScore), itsScoreStyle);
 			}else if(itsScoreFlag)
@@ -160,13 +156,11 @@ public class GameScoreManager : MonoBehaviour
 		itsTryScore[5] = 1000;
 		itsTryScore[6] = 1000;
 
-		float shortDisplayY = itsShortScore * 0.003f;
 		Vector3 changeshortDisplayPos = itsDisplayShortTransform.localPosition;
-		changeshortDisplayPos.y = shortDisplayY;
+		changeshortDisplayPos.y = itsShortScore * 0.003f;
 		itsDisplayShortTransform.localPosition = changeshortDisplayPos;
-		float longDisplayY = itsLongScore * 0.003f;
 		Vector3 changelongDisplayPos = itsDisplayLongTransform.localPosition;
-		changelongDisplayPos.y = longDisplayY;
+		changelongDisplayPos.y = itsLongScore * 0.003f;
 		itsDisplayLongTransform.localPosition = changelongDisplayPos;
 
 		itsActiveFlag = true;
@@ -180,7 +174,6 @@ public class GameScoreManager : MonoBehaviour
 		int totaliser = 0;
 		
 		print(itsLongScore.ToString());
-		totaliser = 0;
 		itsResultString = "直前の成績 ( ";
 		foreach(int val in itsTryScore){
 			totaliser += val;
@@ -209,9 +202,8 @@ public class GameScoreManager : MonoBehaviour
 		itsTryCount = theTryCount;
 		itsStartTime = Time.time;
 		itsShortScore = 1000;
-		float shortDisplayY = itsShortScore * 0.003f;
 		Vector3 changeshortDisplayPos = itsDisplayShortTransform.localPosition;
-		changeshortDisplayPos.y = shortDisplayY;
+		changeshortDisplayPos.y = itsShortScore * 0.003f;
 		itsDisplayShortTransform.localPosition = changeshortDisplayPos;
 		itsTimerFlag = true;
 	}

@@ -32,13 +32,13 @@ public class HelpManager : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		int totalizar = 0;
+		int index = 0;
 		// An empty text list makes itsHelpSize 0 and the page clamp below gives -1, which OnGUI
 		// would index with.
 		itsHelpSize = itsHelpTexts.Length;
 		itsHelpStrings = new string[itsHelpSize];
 
-		for (totalizar = 0; totalizar < itsHelpSize; ++totalizar) itsHelpStrings[totalizar] = itsHelpTexts[totalizar].text;
+		for (index = 0; index < itsHelpSize; ++index) itsHelpStrings[index] = itsHelpTexts[index].text;
 		// The page number is static, so reopening help returns to the last page viewed; the clamp
 		// keeps it valid if fewer texts are assigned.
 		itsHelpPage = Mathf.Min(itsHelpPage, itsHelpSize - 1);

@@ -12,10 +12,10 @@ public class LoopAudio : MonoBehaviour
 	private float itsVolumeRate;
 	private float itsVolumeSpeed;
 
-	private int itsPhase;
 	/// <summary>
 	/// Phases: 0 idle, 1 fading in, 2 playing at full volume, 3 fading out.
 	/// </summary>
+	private int itsPhase;
 	private bool isActive;
 	#endregion Members 
 

@@ -101,25 +101,25 @@ public class PrefsManager : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		int white_indice;
-		int audio_indice;
+		int white_index;
+		int audio_position;
 		useGUILayout = false;
 		GUI.matrix = itsGuiMatrix;
 		
 		if (!itsCloseRequest) {
 			GUI.Label(new Rect(120, 110,400,30), "配色", itsGuideTextStyle);
-			white_indice = GUI.SelectionGrid(new Rect(120,150,400,52), itsWhiteIndexNew, itsWhiteSelectorPictures, 4, itsWhiteSelectorStyle);
-			if (white_indice != itsWhiteIndexNew) itsWhiteIndexNew = white_indice;
+			white_index = GUI.SelectionGrid(new Rect(120,150,400,52), itsWhiteIndexNew, itsWhiteSelectorPictures, 4, itsWhiteSelectorStyle);
+			if (white_index != itsWhiteIndexNew) itsWhiteIndexNew = white_index;
 		
 			GUI.Label(new Rect(214,250,211,30), "音量", itsGuideTextStyle);
 			// This empty label carries the tooltip that marks the slider area; GUI.tooltip then
 			// tells whether the pointer is over it.
 			GUI.Label(new Rect(214,290,211,12), new GUIContent(string.Empty, "VolumeSlider"));
 			// The slider position runs 0..1000, the same range AudioVolumeManager clamps to.
-			audio_indice = (int)GUI.HorizontalSlider(new Rect(214,290,211,12), itsAudioVolumeNew, 0, 1000, itsVolumeSliderGuideStyle, itsVolumeSliderKnobStyle);
-			if (audio_indice != itsAudioVolumeNew) {
-				itsAudioVolumeManager.SetVolumePosition(audio_indice);
-				itsAudioVolumeNew = audio_indice;
+			audio_position = (int)GUI.HorizontalSlider(new Rect(214,290,211,12), itsAudioVolumeNew, 0, 1000, itsVolumeSliderGuideStyle, itsVolumeSliderKnobStyle);
+			if (audio_position != itsAudioVolumeNew) {
+				itsAudioVolumeManager.SetVolumePosition(audio_position);
+				itsAudioVolumeNew = audio_position;
 			}
 			itsVolumeSliderFlag = GUI.tooltip == "VolumeSlider";
 	

@@ -15,7 +15,7 @@ public class TryDisplayController : MonoBehaviour
 
 	public virtual void Start()
 	{
-		int totalizar;
+		int index;
 		Transform current_transform;
 		Transform root_transform;
 		GameObject child_object;
@@ -35,14 +35,14 @@ public class TryDisplayController : MonoBehaviour
 	
 		// Copies of TryDisplay0 are stacked 0.5 units apart downward and named TryDisplay1 to
 		// TryDisplay6 under this object.
-		for (totalizar = 1; 7 > totalizar; ++totalizar) {
-			GameObject new_pole = Object.Instantiate<GameObject>(child_object, child_pos - new Vector3(0, totalizar * 0.5f, 0), Quaternion.identity);
-			new_pole.name = "TryDisplay" + totalizar.ToString("D1");
-			current_transform = new_pole.transform;
+		for (index = 1; 7 > index; ++index) {
+			GameObject new_display = Object.Instantiate<GameObject>(child_object, child_pos - new Vector3(0, index * 0.5f, 0), Quaternion.identity);
+			new_display.name = "TryDisplay" + index.ToString("D1");
+			current_transform = new_display.transform;
 			current_transform.parent = root_transform;
-			itsDisplayRenderers[totalizar] = current_transform.GetComponent<Renderer>();
-			itsDisplayRenderers[totalizar].enabled = false;
-			itsDisplayOffsets[totalizar] = current_transform.GetComponent<UvOffset>();
+			itsDisplayRenderers[index] = current_transform.GetComponent<Renderer>();
+			itsDisplayRenderers[index].enabled = false;
+			itsDisplayOffsets[index] = current_transform.GetComponent<UvOffset>();
 		}
 	}
 	#endregion MonoBehaviours 
@@ -52,19 +52,19 @@ public class TryDisplayController : MonoBehaviour
 
 	public virtual void StartGame()
 	{
-		int totaliser = 0;
+		int index = 0;
 		
-		for (totaliser = 0; 7 > totaliser; ++totaliser) itsDisplayRenderers[totaliser].enabled = true;
+		for (index = 0; 7 > index; ++index) itsDisplayRenderers[index].enabled = true;
 	}
 
 	public virtual void StopGame()
 	{
-		int totaliser = 0;
+		int index = 0;
 
-		for (totaliser = 0; 7 > totaliser; ++totaliser) {
-			itsDisplayRenderers[totaliser].enabled = false;
+		for (index = 0; 7 > index; ++index) {
+			itsDisplayRenderers[index].enabled = false;
 			// Resets each display's texture offset, undoing the shift SetTryCount applied.
-			itsDisplayOffsets[totaliser].OffsetUv(0, 0);
+			itsDisplayOffsets[index].OffsetUv(0, 0);
 		}
 	}
 
